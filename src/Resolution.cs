@@ -1,0 +1,8 @@
+namespace Raldavan
+{
+    public struct Resolution
+    {
+        public int X;
+        public int Y;
+    }
+}
