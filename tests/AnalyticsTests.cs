@@ -58,7 +58,7 @@ namespace Raldavan.Tests
         [Fact]
         public void LoggerStartWritesANewFileAndDeletesFilesOlderThanSevenDays()
         {
-            var logs = Path.Combine(Environment.CurrentDirectory, "..", "logs");
+            var logs = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "..", "logs")).FullName;
             var old = Path.Combine(logs, "old.txt");
             var recent = Path.Combine(logs, "recent.txt");
             File.WriteAllText(old, "");
