@@ -58,7 +58,8 @@ namespace Raldavan.Tests
         [Fact]
         public void LoggerStartWritesANewFileAndDeletesFilesOlderThanSevenDays()
         {
-            var logs = Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "..", "logs")).FullName;
+            GC.KeepAlive(AppLogger.Instance); // the start's own logger and file come first
+            var logs = Path.Combine(Environment.CurrentDirectory, "..", "logs");
             var old = Path.Combine(logs, "old.txt");
             var recent = Path.Combine(logs, "recent.txt");
             File.WriteAllText(old, "");
