@@ -29,7 +29,7 @@ namespace Nugget
         public WebSocketServer(int port, Func<ASendingWebSocket> socketFactory)
         {
             _server = new WebSocketSharp.Server.WebSocketServer(IPAddress.Loopback, port, false);
-            _server.AddWebSocketService("/", () => new Client(socketFactory()));
+            _server.AddWebSocketService<Client>("/", client => client.Socket = socketFactory());
         }
 
         public void Start()
@@ -39,22 +39,17 @@ namespace Nugget
 
         private class Client : WebSocketBehavior
         {
-            private readonly ASendingWebSocket _socket;
-
-            public Client(ASendingWebSocket socket)
-            {
-                _socket = socket;
-                _socket.Sender = Send;
-            }
+            internal ASendingWebSocket Socket;
 
             protected override void OnOpen()
             {
-                _socket.Connected();
+                Socket.Sender = Send;
+                Socket.Connected();
             }
 
             protected override void OnMessage(MessageEventArgs e)
             {
-                _socket.Incoming(e.Data);
+                Socket.Incoming(e.Data);
             }
         }
     }
