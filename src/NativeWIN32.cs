@@ -8,7 +8,6 @@ namespace Raldavan
         public enum SHOWWINDOW
         {
             HIDE = 0,
-            SHOWNORMAL = 1,
             MINIMIZE = 6,
             RESTORE = 9
         }
