@@ -31,5 +31,14 @@ namespace Raldavan
                 return "data: " + json + "\n\n";
             }
         }
+
+        // Puts back, ahead of newer messages, what DequeueAllAsJson gave and could not be written.
+        public void Requeue(string eventText)
+        {
+            lock (this)
+            {
+                _messages.InsertRange(0, new JavaScriptSerializer().Deserialize<List<string>>(eventText.Substring("data: ".Length)));
+            }
+        }
     }
 }

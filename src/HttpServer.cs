@@ -54,7 +54,7 @@ namespace Raldavan
                 HandleEventSource(p);
             else
             {
-                string requestJson = HttpUtility.UrlDecode(nvc["data"]);
+                string requestJson = nvc["data"];
                 HandleApplicationRequest(p, requestJson);
             }
 
@@ -127,13 +127,13 @@ namespace Raldavan
 	    private bool WriteMessagesToClient(Session session, HttpProcessor processor)
 	    {
 	        EventSourceMessageQueue messageQueue = session.EventSourceMessageQueue;
+            string remoteEndPointStr = processor.socket.Client.RemoteEndPoint.ToString();
 	        string jsonText = messageQueue.DequeueAllAsJson();
 
 	        if (jsonText == null)
                 return false;
 
             // Write messages to client
-            string remoteEndPointStr = processor.socket.Client.RemoteEndPoint.ToString();
 	        try
 	        {
 	            AppLogger.Instance.LogToFile("Write to Client[" + remoteEndPointStr + "]: " + jsonText);
@@ -142,6 +142,7 @@ namespace Raldavan
             catch (Exception e)
             {
                 AppLogger.Instance.LogExceptionToFile(remoteEndPointStr + ": Write to Client Failed", e);
+                messageQueue.Requeue(jsonText);
             }
             return true;
 	    }

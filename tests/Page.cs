@@ -39,10 +39,10 @@ namespace Raldavan.Tests
             return Get("/?data=" + Uri.EscapeDataString("{\"message\":\"" + message + "\"}"));
         }
 
-        // An event-source stream, read past its headers.
+        // An event-source stream, read past its headers; closing it resets the connection.
         public static StreamReader OpenStream(string session, int port = HttpPort)
         {
-            var stream = new TcpClient("127.0.0.1", port).GetStream();
+            var stream = new TcpClient("127.0.0.1", port) {LingerState = new LingerOption(true, 0)}.GetStream();
             stream.ReadTimeout = 10000;
             var request = "GET /" + session + "/?eventsource=true HTTP/1.0\r\n\r\n";
             stream.Write(System.Text.Encoding.ASCII.GetBytes(request), 0, request.Length);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using Xunit;
 
 namespace Raldavan.Tests
@@ -21,6 +23,13 @@ namespace Raldavan.Tests
             Page.Post("es", "{\"message\":\"TitleNegotiationComplete\"}");
             Assert.Null(replacing.ReadLine());
             Assert.StartsWith("{\"isRunning\":", Page.Post("es", "{\"message\":\"None\"}"));
+
+            // What is sent to a broken stream comes on the next one.
+            Page.Bind("es", Page.StartChrome().Id);
+            Page.OpenStream("es").Dispose();
+            ConnectionManager.Instance.ActiveConnection.Send("Ping:lost");
+            Thread.Sleep(500);
+            Assert.Equal("data: [\"Ping:lost\"]", Page.OpenStream("es").ReadLine());
         }
 
         [Fact]
@@ -30,6 +39,7 @@ namespace Raldavan.Tests
             var expected = "{\"isRunning\":" + chrome.IsRunning().ToString().ToLower() + ",\"pid\":" + chrome.GetPid() +
                            ",\"isWindowHidden\":" + chrome.IsWindowHidden().ToString().ToLower() + "}";
             Assert.Equal(expected, Page.Command("None").Trim());
+            Assert.Equal(expected, Page.Get("/?data=" + Uri.EscapeDataString("{\"message\":\"None\",\"url\":\"/a%22b\"}")).Trim());
         }
 
         [Fact]
