@@ -195,8 +195,7 @@ namespace Raldavan
             {
                 string url = p.http_url;
                 url = url.Substring(1);
-                string sessionId = url.Substring(0, url.IndexOf('/'));
-                return sessionId;
+                return url.Substring(0, url.IndexOf('/'));
             }
             catch (Exception)
             {
