@@ -2,7 +2,7 @@ using Nugget;
 
 namespace Raldavan
 {
-    // One a WebSocket client: hands the connection to ConnectionManager and its text frames to
+    // One per WebSocket client: hands the connection to ConnectionManager and its text frames to
     // its MessageHandler.
     public class PwSocket : ASendingWebSocket
     {
