@@ -1,4 +1,4 @@
-/* Stand-in for chrome.exe: writes its arguments, one a line, to <its own path>.args, opens one
+/* Stand-in for chrome.exe: writes its arguments, one per line, to <its own path>.args, opens one
    window with _NET_WM_PID set, and leaves on WM_DELETE_WINDOW or when killed. Runs give the
    window a title with xdotool. */
 #include <X11/Xlib.h>
